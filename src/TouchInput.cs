@@ -149,6 +149,8 @@ namespace Assets.Scripts
 	                // Recorded when the touch begins, so a touch started over UI never fires on
 	                // cancel, even after it leaves the UI.
 	                _overUiDic[i] = EventSystem.current.IsPointerOverGameObject(touch.fingerId);
+	                // A drag that ended without a cancel must not keep the next touch from firing.
+	                _dragFingers[i] = false;
 	            }
 
 	            if (touch.position.x > screenCenterX)

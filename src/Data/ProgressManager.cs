@@ -148,13 +148,13 @@ namespace Assets.Scripts.Data
         }
 
         /// <summary>
-        /// Counts down by frame time while the game runs.
+        /// Counts down by frame time while the game runs, and starts again from 48 hours at zero.
         /// </summary>
         private void UpdateStarterPackTime()
         {
             if (_data.StarterPackCurrentTime <= 0f)
             {
-                _data.StarterPackCurrentTime -= 172800f;
+                _data.StarterPackCurrentTime += 172800f;
             }
             _data.StarterPackCurrentTime -= Time.deltaTime;
         }
@@ -928,13 +928,16 @@ namespace Assets.Scripts.Data
 
 
         /// <summary>
-        /// The type argument is not checked. Every booster gets this level, with a save and an
-        /// event for each entry.
+        /// Only the booster of this type gets the level, as in BoosterLevelUp.
         /// </summary>
         public void SetBoosterLevel(WeaponType type, int level)
         {
             foreach (BoosterData data in _data.Boosters)
             {
+                if (data.WeaponType != type)
+                {
+                    continue;
+                }
                 data.CurrentLevel = level;
                 SaveData();
                 if (OnChangeBoosterLevel != null)

@@ -1,0 +1,10 @@
+using System;
+
+namespace Assets.Scripts.Data.GameSettings
+{
+    [Serializable]
+    public class LocalGameSettingsData
+    {
+        public float TurretRotationSpeed;
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Assets.Scripts.Data
+{
+    [Serializable]
+    public class Price
+    {
+        public PriceCurrency Currency;
+        public int Cost;
+    }
+}

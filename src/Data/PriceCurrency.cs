@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Data
+{
+    public enum PriceCurrency
+    {
+        Gold,
+        Crystals,
+        Energy,
+        Exp
+    }
+}

@@ -1,0 +1,8 @@
+namespace TanksMP
+{
+    public enum WeaponType
+    {
+        FirstAid,
+        Rocket
+    }
+}

@@ -1,0 +1,8 @@
+namespace Assets.Scripts.Tutorial
+{
+    public enum TutorialStepType
+    {
+        RotateTurret,
+        UseBooster
+    }
+}
