@@ -44,10 +44,6 @@ public class BattleScene
     public Player Player;
     public Text TutorialText;
     public GameManager GameManager;
-    public EventSystem EventSystem;
-    public NitroPowerup NitroPrefab;
-    public ShieldPowerup ShieldPrefab;
-    public GameObject ExplosionPrefab;
     public ExplosionObjectBullet Barrel;
 
     public static BattleScene Build()
@@ -63,17 +59,15 @@ public class BattleScene
         camera.transform.position = new Vector3(0, 20, 0);
         camera.AddComponent<Camera>().orthographicSize = 10;
 
-        scene.EventSystem = new GameObject("EventSystem").AddComponent<EventSystem>();
-        scene.EventSystem.UiRects.Add(new Rect(0, 880, 200, 200));
+        new GameObject("EventSystem").AddComponent<EventSystem>().UiRects.Add(new Rect(0, 880, 200, 200));
 
-        scene.ExplosionPrefab = Inactive("ExtraLargeExplosion");
         var libraries = Inactive("Libraries");
         var tanks = libraries.AddComponent<TanksLibrary>();
         var levels = new[] { new TankLevelDefinition(), new TankLevelDefinition { AdditionalHealth = 10, AdditionalDamage = 2, ReduceShotDelay = 0.1f } };
         tanks.Definitions = new[]
         {
-            new TankTypeDefinition { Name = "Light", Health = 100, Damage = 10, Speed = 8, ShotDelay = 0.5f, Levels = levels, Price = new Price { Currency = PriceCurrency.Gold, Cost = 0 } },
-            new TankTypeDefinition { Name = "Heavy", Health = 200, Damage = 20, Speed = 5, ShotDelay = 1f, Levels = levels, Price = new Price { Currency = PriceCurrency.Crystals, Cost = 50 } }
+            new TankTypeDefinition { Type = TankType.Light, Name = "Light", Health = 100, Damage = 10, Speed = 8, ShotDelay = 0.5f, Levels = levels, Price = new Price { Currency = PriceCurrency.Gold, Cost = 0 } },
+            new TankTypeDefinition { Type = TankType.Heavy, Name = "Heavy", Health = 200, Damage = 20, Speed = 5, ShotDelay = 1f, Levels = levels, Price = new Price { Currency = PriceCurrency.Crystals, Cost = 50 } }
         };
         tanks.Colors = new[] { new Color(1, 0, 0), new Color(0, 1, 0), new Color(0, 0, 1), new Color(1, 1, 0) };
         tanks.Decorations = new[] { Inactive("Flag"), Inactive("Antenna") };
@@ -88,7 +82,7 @@ public class BattleScene
             new PlayerLevelDefinition { Experience = 100, Rewrads = new[] { new PlayerLevelReward { Currency = PriceCurrency.Gold, Amount = 50 } } },
             new PlayerLevelDefinition { Experience = 200, Rewrads = new[] { new PlayerLevelReward { Currency = PriceCurrency.Crystals, Amount = 5 }, new PlayerLevelReward { Currency = PriceCurrency.Energy, Amount = 1 } } }
         };
-        libraries.AddComponent<ThemedLibrary>().ExtraLargeExplosion = scene.ExplosionPrefab;
+        libraries.AddComponent<ThemedLibrary>().ExtraLargeExplosion = Inactive("ExtraLargeExplosion");
         libraries.SetActive(true);
 
         var progress = Inactive("ProgressManager").AddComponent<ProgressManager>();
@@ -121,13 +115,12 @@ public class BattleScene
         scene.Player.gameObject.AddComponent<TouchInput>().Player = scene.Player;
         scene.Player.gameObject.SetActive(true);
 
-        scene.NitroPrefab = Powerup<NitroPowerup>("Nitro");
-        scene.ShieldPrefab = Powerup<ShieldPowerup>("Shield");
-        scene.ShieldPrefab.Amount = 20;
+        var shield = Powerup<ShieldPowerup>("Shield");
+        shield.Amount = 20;
         var spawner = Inactive("PowerupSpawner");
         spawner.AddComponent<PhotonView>();
         var powerupSpawner = spawner.AddComponent<PowerupSpawner>();
-        powerupSpawner.Powerups = new Powerup[] { scene.NitroPrefab, scene.ShieldPrefab };
+        powerupSpawner.Powerups = new Powerup[] { Powerup<NitroPowerup>("Nitro"), shield };
         powerupSpawner.SpawnPoints = new[] { new Vector3(5, 0, 0), new Vector3(-5, 0, 0) }.Select(position =>
         {
             var point = new GameObject("SpawnPoint").transform;
@@ -184,7 +177,8 @@ public class BattleScene
 
     public void Print(string moment)
     {
-        Console.WriteLine(moment + ": turret at " + Player.Turret.rotation.eulerAngles.y.ToString("F1") + " degrees, tutorial says \"" + TutorialText.text + "\"");
+        var tutorial = TutorialText.text == "" ? "tutorial complete" : "tutorial says \"" + TutorialText.text + "\"";
+        Console.WriteLine(moment + ": turret at " + Player.Turret.rotation.eulerAngles.y.ToString("F1") + " degrees, " + tutorial);
     }
 
     private static GameObject Inactive(string name)

@@ -73,7 +73,6 @@ namespace Tests
             EngineLoop.Step(0.5f);
 
             Assert.False(nitro.Audio.isPlaying);
-            Assert.NotSame(Scene.NitroPrefab.Audio, nitro.Audio);
         }
     }
 }

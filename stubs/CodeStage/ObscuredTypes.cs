@@ -23,11 +23,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
             return value.hiddenValue ^ value.currentCryptoKey;
         }
 
-        public static ObscuredInt operator ++(ObscuredInt value)
-        {
-            return (int)value + 1;
-        }
-
         public override string ToString()
         {
             return ((int)this).ToString();
