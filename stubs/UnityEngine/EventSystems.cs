@@ -15,7 +15,6 @@ namespace UnityEngine.EventSystems
 
     public struct RaycastResult
     {
-        public Vector2 screenPosition;
     }
 
     public class EventSystem : MonoBehaviour
@@ -43,7 +42,7 @@ namespace UnityEngine.EventSystems
 
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
-            raycastResults.AddRange(UiRects.Where(rect => rect.Contains(eventData.position)).Select(rect => new RaycastResult { screenPosition = eventData.position }));
+            raycastResults.AddRange(UiRects.Where(rect => rect.Contains(eventData.position)).Select(rect => new RaycastResult()));
         }
     }
 }
