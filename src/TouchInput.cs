@@ -179,7 +179,8 @@ namespace Assets.Scripts
 	                    {
                             // Marks this touch as a drag so its cancel does not fire.
                             _dragFingers[i] = true;
-	                        _gameManager.ui.CompleteTutorialStep(TutorialStepType.RotateTurret);
+	                        if (_gameManager != null)
+	                            _gameManager.ui.CompleteTutorialStep(TutorialStepType.RotateTurret);
 	                    }
 	                }
 	                if (touch.phase == TouchPhase.Ended)
@@ -194,7 +195,8 @@ namespace Assets.Scripts
 	                if (!_dragFingers[i] && !_overUiDic[i])
 	                {
 	                    Fire(i);
-	                    _gameManager.ui.CompleteTutorialStep(TutorialStepType.UseBooster);
+	                    if (_gameManager != null)
+	                        _gameManager.ui.CompleteTutorialStep(TutorialStepType.UseBooster);
 	                }
 	                // Reset so the next touch that gets this index starts clean.
 	                _dragFingers[i] = false;

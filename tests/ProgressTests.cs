@@ -104,6 +104,19 @@ namespace Tests
         }
 
         [Fact]
+        public void AGameEndedWhilePausedCountsTheClosedTimeOnce()
+        {
+            Progress.RemoveEnergy(3);
+            Restart(100);
+            Progress.gameObject.SendMessage("OnApplicationPause", true);
+            EngineLoop.Clear();
+            Scene = BattleScene.Build();
+
+            Assert.Equal(2, Progress.GetEnergy());
+            Assert.InRange(Progress.GetEnergyLeftTime(), 198f, 200f);
+        }
+
+        [Fact]
         public void TanksAreUnlockedColouredAndLevelledByTheirUpgradeTimers()
         {
             var levels = 0;

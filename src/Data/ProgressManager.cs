@@ -1152,13 +1152,14 @@ namespace Assets.Scripts.Data
         }
 
         /// <summary>
-        /// Pausing saves but leaves LogOutTime alone. Offline catch-up therefore counts from the
-        /// last quit only.
+        /// Pausing records LogOutTime and saves, as the system may end a paused game without
+        /// OnApplicationQuit. Offline catch-up then counts from the pause.
         /// </summary>
         private void OnApplicationPause(bool pauseStatus)
         {
             if (pauseStatus == true)
             {
+                _data.LogOutTime = DateTime.Now.ToString();
                 SaveData();
             }
         }
