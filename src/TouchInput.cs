@@ -126,7 +126,7 @@ namespace Assets.Scripts
 			if(Input.GetMouseButtonDown(0))
 		    {
                 Player._isTurrentRotateHandle = true;
-                var ray = Camera.main.ScreenPointToRay(new Vector3(Input.mousePosition.x, Input.mousePosition.y, Input.mousePosition.z));
+                var ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 		        RaycastHit hit;
 		        // Raycast the ground to find the target point
 		        if (Physics.Raycast(ray, out hit, float.PositiveInfinity, _groundLayerMask))

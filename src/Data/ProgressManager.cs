@@ -625,7 +625,7 @@ namespace Assets.Scripts.Data
         /// </summary>
         public bool IsTankGrading()
         {
-            return (float)_data.UnlockedTanks[SelectedTank].UpgradeTimeLeft > 0;
+            return _data.UnlockedTanks[SelectedTank].UpgradeTimeLeft > 0;
         }
 
         public void StartUpgradeTank(int index, float upgadeTime)

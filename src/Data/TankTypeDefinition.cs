@@ -71,8 +71,7 @@ namespace Assets.Scripts.Data
         public float GetRateOfRireInMinute(int level)
         {
             float newShotDeleay = ShotDelay - Levels[level].ReduceShotDelay;
-            float result = 60f / newShotDeleay;
-            return result;
+            return 60f / newShotDeleay;
         }
 
         /// <summary>
@@ -81,7 +80,7 @@ namespace Assets.Scripts.Data
         /// </summary>
         public float GetAdditionalRateOfRireInMinute(int level)
         {
-            float currentShotDeleay = (float)ShotDelay;
+            float currentShotDeleay = ShotDelay;
             float currentResult = 60f / currentShotDeleay;
 
             float newShotDeleay = ShotDelay - Levels[level].ReduceShotDelay;

@@ -50,10 +50,8 @@ namespace Assets.Scripts.TriggerObjects.ExplosionObjects
                     // clamp holds targets centred outside the radius at zero.
                     float relativeTankDistance = Mathf.Clamp01((ExplosionRadius - explosionDistance) / ExplosionRadius);
 
-                    var explosionForce = 0f;
-                    var maxDistanceDam = ExplosionDamage;
                     // The later cast to int truncates, so 29.7 becomes 29.
-                    explosionForce = relativeTankDistance * maxDistanceDam;
+                    var explosionForce = relativeTankDistance * ExplosionDamage;
 
                     // The amount of damage done is based on where the tank is in relation to the explosion.
                     if(PhotonNetwork.isMasterClient)
