@@ -35,7 +35,7 @@ namespace Assets.Scripts
         float yAngTemp = 0.0f;
         Vector3 firstpoint;
         Vector3 secondpoint;
-        private float screenCenterX;
+        private float rotationZoneStartX;
         private GameManager _gameManager;
         private float _speedRotation;
 
@@ -58,9 +58,9 @@ namespace Assets.Scripts
 		private void Start()
 	    {
 
-            // Three quarters of the width, not the centre. A 1920 px screen gives 1440, and only
-            // touches to its right rotate the turret.
-            screenCenterX = Screen.width * 0.75f;
+            // Three quarters of the width: a 1920 px screen gives 1440, and only touches to its
+            // right rotate the turret.
+            rotationZoneStartX = Screen.width * 0.75f;
             _speedRotation = ProgressManager.Instance.GetTurrentRotationSpeed();
         }
 
@@ -153,7 +153,7 @@ namespace Assets.Scripts
 	                _dragFingers[i] = false;
 	            }
 
-	            if (touch.position.x > screenCenterX)
+	            if (touch.position.x > rotationZoneStartX)
 	            {
 
 	                if (touch.phase == TouchPhase.Began)
