@@ -51,11 +51,11 @@ namespace Assets.Scripts.TriggerObjects.ExplosionObjects
                     float relativeTankDistance = Mathf.Clamp01((ExplosionRadius - explosionDistance) / ExplosionRadius);
 
                     // The later cast to int truncates, so 29.7 becomes 29.
-                    var explosionForce = relativeTankDistance * ExplosionDamage;
+                    var damage = relativeTankDistance * ExplosionDamage;
 
                     // The amount of damage done is based on where the tank is in relation to the explosion.
                     if(PhotonNetwork.isMasterClient)
-                        target.TakeDamage(null, (int)explosionForce);
+                        target.TakeDamage(null, (int)damage);
                 }
 
             }
